@@ -1093,6 +1093,13 @@ namespace UUP_Toolkit_Source.WIMLIB
             WIMLIB_PROGRESS_STATUS_ABORT = 1 // Отмена
         }
 
+        /// <summary>
+        /// wimlib's progress callback: info points to a wimlib_progress_info, progctx is the
+        /// context that was registered with the callback.
+        /// </summary>
+        [UnmanagedFunctionPointer (WimLibCallingConvention)]
+        public delegate wimlib_progress_status wimlib_progress_func_t (wimlib_progress_msg msg_type, IntPtr info, IntPtr progctx);
+
         public struct wimlib_rename_command
         {
             public IntPtr wim_source_path;

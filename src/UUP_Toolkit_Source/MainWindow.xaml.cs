@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace UUP_Toolkit_Source {
+    public partial class MainWindow : Window {
+        public MainWindow() {
+            InitializeComponent();
+        }
+    }
+}
