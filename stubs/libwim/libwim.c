@@ -3,13 +3,14 @@
  *
  * It exports each function that WimLib.NativeMethods declares, with the parameter types declared
  * there. The Windows build takes UTF-16 strings, Debian's libwim.so.15 takes UTF-8: every string
- * handed in is converted to UTF-8, and the call goes on to libwim.so.15 (found with dlopen and
+ * handed in is converted to UTF-8 (with iconv), and the call goes on to libwim.so.15 (found with dlopen and
  * dlsym), which does the real work. The text of wimlib_get_error_string comes back as UTF-16.
  *
  * Built by tests/Tests.csproj: gcc -shared -fPIC -o libwim.dll libwim.c -ldl
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
+#include <iconv.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -49,74 +50,36 @@ static void *real(const char *name)
 
 #define REAL(type, name) ((type)real(#name))
 
+/* A copy of inbytes bytes of in, converted by iconv, with at least four zero bytes at its end. */
+static void *convert(const char *to, const char *from, const void *in, size_t inbytes)
+{
+	iconv_t cd = iconv_open(to, from);
+	size_t left = inbytes * 2 + 4;
+	char *out = calloc(1, left), *op = out, *ip = (char *)in;
+
+	if (cd == (iconv_t)-1 || !out)
+		abort();
+	iconv(cd, &ip, &inbytes, &op, &left);
+	iconv_close(cd);
+	return out;
+}
+
 /* A UTF-8 copy of a UTF-16 string, or NULL for NULL; free it with free(). */
 static char *to_utf8(const utf16 *s)
 {
-	size_t n = 0, i, o = 0;
-	char *out;
+	size_t n = 0;
 
 	if (!s)
 		return NULL;
 	while (s[n])
 		n++;
-	if (!(out = malloc(n * 3 + 1)))
-		abort();
-	for (i = 0; i < n; i++) {
-		uint32_t c = s[i];
-
-		if (c >= 0xD800 && c < 0xDC00 && i + 1 < n && s[i + 1] >= 0xDC00 && s[i + 1] < 0xE000)
-			c = 0x10000 + ((c - 0xD800) << 10) + (s[++i] - 0xDC00);
-		if (c < 0x80) {
-			out[o++] = c;
-		} else if (c < 0x800) {
-			out[o++] = 0xC0 | c >> 6;
-			out[o++] = 0x80 | (c & 0x3F);
-		} else if (c < 0x10000) {
-			out[o++] = 0xE0 | c >> 12;
-			out[o++] = 0x80 | (c >> 6 & 0x3F);
-			out[o++] = 0x80 | (c & 0x3F);
-		} else {
-			out[o++] = 0xF0 | c >> 18;
-			out[o++] = 0x80 | (c >> 12 & 0x3F);
-			out[o++] = 0x80 | (c >> 6 & 0x3F);
-			out[o++] = 0x80 | (c & 0x3F);
-		}
-	}
-	out[o] = 0;
-	return out;
+	return convert("UTF-8", "UTF-16LE", s, n * sizeof(utf16));
 }
 
 /* A UTF-16 copy of a UTF-8 string; free it with free(). */
 static utf16 *to_utf16(const char *s)
 {
-	const unsigned char *p = (const unsigned char *)s;
-	size_t o = 0;
-	utf16 *out = malloc((strlen(s) + 1) * sizeof(utf16));
-
-	if (!out)
-		abort();
-	while (*p) {
-		uint32_t c = *p++;
-
-		if (c >= 0xF0) {
-			c = (c & 0x07) << 18 | (p[0] & 0x3F) << 12 | (p[1] & 0x3F) << 6 | (p[2] & 0x3F);
-			p += 3;
-		} else if (c >= 0xE0) {
-			c = (c & 0x0F) << 12 | (p[0] & 0x3F) << 6 | (p[1] & 0x3F);
-			p += 2;
-		} else if (c >= 0xC0) {
-			c = (c & 0x1F) << 6 | (p[0] & 0x3F);
-			p += 1;
-		}
-		if (c >= 0x10000) {
-			out[o++] = 0xD800 + ((c - 0x10000) >> 10);
-			out[o++] = 0xDC00 + ((c - 0x10000) & 0x3FF);
-		} else {
-			out[o++] = c;
-		}
-	}
-	out[o] = 0;
-	return out;
+	return convert("UTF-16LE", "UTF-8", s, strlen(s));
 }
 
 static char **to_utf8_array(const utf16 *const *strings, size_t count)
