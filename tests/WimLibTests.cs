@@ -14,9 +14,14 @@ namespace Tests
         private const int CheckIntegrity = 1;       // WIMLIB_WRITE_FLAG_ and WIMLIB_OPEN_FLAG_CHECK_INTEGRITY
         private const int SkipExternalWims = 0x200; // WIMLIB_WRITE_FLAG_SKIP_EXTERNAL_WIMS
         private const int Lzx = 2;                  // WIMLIB_COMPRESSION_TYPE_LZX
+        private const int Verbose = 4;              // WIMLIB_ADD_FLAG_VERBOSE: scan progress counts each file
+
+        private const string DebugCopy = @"D:\buffer_1.txt";  // where GetImageXML must not write
 
         private readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly List<WimLib.wimlib_progress_msg> messages = new List<WimLib.wimlib_progress_msg>();
+        // The last scan and update progress infos, as a callback reads them.
+        private readonly Dictionary<WimLib.wimlib_progress_msg, WimLib.wimlib_progress_info> infos = new Dictionary<WimLib.wimlib_progress_msg, WimLib.wimlib_progress_info>();
         private readonly WimLib.wimlib_progress_func_t progress;
 
         public WimLibTests()
@@ -25,6 +30,8 @@ namespace Tests
             progress = (msg, info, ctx) =>
             {
                 messages.Add(msg);
+                if (msg == WimLib.wimlib_progress_msg.WIMLIB_PROGRESS_MSG_SCAN_END || msg == WimLib.wimlib_progress_msg.WIMLIB_PROGRESS_MSG_UPDATE_END_COMMAND)
+                    infos[msg] = Marshal.PtrToStructure<WimLib.wimlib_progress_info>(info);
                 return WimLib.wimlib_progress_status.WIMLIB_PROGRESS_STATUS_CONTINUE;
             };
         }
@@ -52,9 +59,9 @@ namespace Tests
             using (WIMStruct wim = WimLib.CreateImage())
             {
                 Assert.Equal(0, WimLib.SetCompression(wim, Lzx, 50));
-                Assert.Equal(0, WimLib.AddImage(wim, Path.Combine(dir, "src"), "Base", null, 0));
-                Assert.Equal(0, WimLib.SetImageProperty(wim, 1, "DESCRIPTION", "Test image"));
                 WimLib.Reg(wim, progress, this);
+                Assert.Equal(0, WimLib.AddImage(wim, Path.Combine(dir, "src"), "Base", null, Verbose));
+                Assert.Equal(0, WimLib.SetImageProperty(wim, 1, "DESCRIPTION", "Test image"));
                 Assert.Equal(0, WimLib.WriteImage(wim, path, AllImages, CheckIntegrity));
             }
             return path;
@@ -81,6 +88,10 @@ namespace Tests
             string path = Capture("capture.wim");
 
             Assert.Contains(WimLib.wimlib_progress_msg.WIMLIB_PROGRESS_MSG_WRITE_STREAMS, messages);
+            WimLib.wimlib_progress_info.wimlib_progress_info_scan scan = infos[WimLib.wimlib_progress_msg.WIMLIB_PROGRESS_MSG_SCAN_END].scan;
+            Assert.Equal(2ul, scan.num_dirs_scanned);
+            Assert.Equal(3ul, scan.num_nondirs_scanned);
+            Assert.Equal(14ul, scan.num_bytes_scanned);
             using (WIMStruct wim = Open(path))
             {
                 Assert.Equal((uint)Lzx, WimLib.GetImageInfo(wim).compression_type);
@@ -95,12 +106,18 @@ namespace Tests
         {
             string path = Capture("open.wim");
             messages.Clear();
+            File.Delete(DebugCopy);
 
             using (WIMStruct wim = Open(path, CheckIntegrity))
             {
                 Assert.Contains(WimLib.wimlib_progress_msg.WIMLIB_PROGRESS_MSG_VERIFY_INTEGRITY, messages);
-                Assert.Equal(1u, WimLib.GetImageInfo(wim).image_count);
+                WimLib.WIM_INFO info = WimLib.GetImageInfo(wim);
+                Assert.Equal(1u, info.image_count);
+                Assert.Equal(1u, info.has_integrity_table);
+                Assert.Equal(1u, info.opened_from_file);
+                Assert.Equal(0u, info.is_readonly);
                 WimLib.ImageInfo image = Images(wim).Single();
+                Assert.False(File.Exists(DebugCopy));
                 Assert.Equal(1, image.Index);
                 Assert.Equal("Base", image.Name);
                 Assert.Equal(3, image.FileCount);
@@ -195,6 +212,10 @@ namespace Tests
             using (WIMStruct wim = Open(path))
             {
                 Assert.Equal(0, WimLib.UpdateImage(wim, 1, commands));
+                WimLib.wimlib_progress_info.wimlib_progress_info_update update = infos[WimLib.wimlib_progress_msg.WIMLIB_PROGRESS_MSG_UPDATE_END_COMMAND].update;
+                Assert.Equal(3ul, (ulong)update.completed_commands);
+                Assert.Equal(3ul, (ulong)update.total_commands);
+                Assert.Equal(WimLib.wimlib_update_op.WIMLIB_UPDATE_OP_RENAME, Marshal.PtrToStructure<WimLib.wimlib_update_command>(update.command).op);
                 Assert.Equal(0, WimLib.OverwriteImage(wim, 0));
             }
 

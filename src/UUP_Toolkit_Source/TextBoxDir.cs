@@ -72,6 +72,7 @@ namespace UUP_Toolkit_Source
             {
                 Dir = dialog.SelectedPath;
             }
+            dialog.Dispose();
             Search.Background = GetStyleColor("background");
         }
 

@@ -122,14 +122,10 @@ int wimlib_get_wim_info(void *wim, void *info)
 	return REAL(int (*)(void *, void *), wimlib_get_wim_info)(wim, info);
 }
 
-/* The XML of a WIM is UTF-16 already; WimLib.cs takes its size as an int. */
-int wimlib_get_xml_data(void *wim, void **buf_ret, int *bufsize_ret)
+/* The XML of a WIM is UTF-16 already. */
+int wimlib_get_xml_data(void *wim, void **buf_ret, size_t *bufsize_ret)
 {
-	size_t size = 0;
-	int ret = REAL(int (*)(void *, void **, size_t *), wimlib_get_xml_data)(wim, buf_ret, &size);
-
-	*bufsize_ret = (int)size;
-	return ret;
+	return REAL(int (*)(void *, void **, size_t *), wimlib_get_xml_data)(wim, buf_ret, bufsize_ret);
 }
 
 uint32_t wimlib_get_version(void)

@@ -140,9 +140,8 @@ namespace UUP_Toolkit_Source.WIMLIB
                 throw new ArgumentNullException ("path");
             }
 
-            // StringToHGlobalUni allocates an unmanaged copy of path that is not freed here. The
-            // native function reads it as a wide string.
-            int res = NativeMethods.wimlib_open_wim (Marshal.StringToHGlobalUni (path), options, out WIMStruct handle);
+            // The native function reads path as a wide string.
+            int res = NativeMethods.wimlib_open_wim (path, options, out WIMStruct handle);
             // A call can fail with a nonzero code or still hand back an invalid handle, so both
             // are checked before the handle is used.
             if (res != 0 || handle.IsInvalid) {
@@ -198,11 +197,10 @@ namespace UUP_Toolkit_Source.WIMLIB
         }
 
         /// <summary>
-        /// Null names and descriptions become zero pointers through StringToHGlobalUni. Each
-        /// non-null string is copied to unmanaged memory and not freed here.
+        /// Null names and descriptions are passed as null pointers.
         /// </summary>
         public static int ExportImage (WIMStruct src_wim, int src_image, WIMStruct dest_wim, string dest_name = null, string dest_description = null, int export_flags = 0) {
-            int res = NativeMethods.wimlib_export_image (src_wim, src_image, dest_wim, Marshal.StringToHGlobalUni (dest_name), Marshal.StringToHGlobalUni (dest_description), export_flags);
+            int res = NativeMethods.wimlib_export_image (src_wim, src_image, dest_wim, dest_name, dest_description, export_flags);
 
             if (res != 0) {
                 Console.WriteLine ($"ExportImage error: {res}");
@@ -233,8 +231,8 @@ namespace UUP_Toolkit_Source.WIMLIB
 
         /// <summary>
         /// cmds must hold at least one element: cmds[0] is written without a length check, so an
-        /// empty array throws before the native call. The block from AllocHGlobal is not released
-        /// here, and StructureToPtr is called with fDeleteOld true on memory that was never
+        /// empty array throws before the native call. The block from AllocHGlobal is released after
+        /// the call, and StructureToPtr is called with fDeleteOld true on memory that was never
         /// initialised.
         /// </summary>
         public static int UpdateImage (WIMStruct wim, int image, wimlib_update_command[] cmds, int update_flags = WIMLIB_UPDATE_FLAG_SEND_PROGRESS) { // -V3013
@@ -261,6 +259,7 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             // num_cmds is cmds.Length, and it has to match the number of structs written into ptr.
             int res = NativeMethods.wimlib_update_image (wim, image, ptr, cmds.Length, update_flags);
+            Marshal.FreeHGlobal (ptr);
 
             if (res != 0) {
                 Console.WriteLine ($"UpdateImage error: {res}");
@@ -273,11 +272,11 @@ namespace UUP_Toolkit_Source.WIMLIB
         }
 
         /// <summary>
-        /// The path is passed as an unmanaged wide-string copy. The native import also takes
+        /// The path is passed as a wide string. The native import also takes
         /// num_threads, which defaults to 0.
         /// </summary>
         public static int WriteImage (WIMStruct wim, string path, int image, int write_flags) {
-            return NativeMethods.wimlib_write (wim, Marshal.StringToHGlobalUni (path), image, write_flags);
+            return NativeMethods.wimlib_write (wim, path, image, write_flags);
         }
 
         /// <summary>
@@ -299,7 +298,7 @@ namespace UUP_Toolkit_Source.WIMLIB
         }
 
         public static int AddImage (WIMStruct wim, string source, string name, string config_file, int add_flags) {
-            return NativeMethods.wimlib_add_image (wim, Marshal.StringToHGlobalUni (source), Marshal.StringToHGlobalUni (name), Marshal.StringToHGlobalUni (config_file), add_flags);
+            return NativeMethods.wimlib_add_image (wim, source, name, config_file, add_flags);
         }
 
         /// <summary>
@@ -331,7 +330,7 @@ namespace UUP_Toolkit_Source.WIMLIB
         /// description and no flags.
         /// </summary>
         public static int ExtractImage (WIMStruct src_wim, int src_image, WIMStruct dest_wim) {
-            return NativeMethods.wimlib_export_image (src_wim, src_image, dest_wim, Marshal.StringToHGlobalUni (null), Marshal.StringToHGlobalUni (null), 0);
+            return NativeMethods.wimlib_export_image (src_wim, src_image, dest_wim, null, null, 0);
         }
 
         public static string GetImageXML (WIMStruct wim) {
@@ -341,20 +340,13 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             // The XML buffer is returned through out parameters, and a nonzero result means no
             // buffer was produced.
-            if (NativeMethods.wimlib_get_xml_data (wim, out IntPtr file, out int sizeOfFile) != 0) {
+            if (NativeMethods.wimlib_get_xml_data (wim, out IntPtr file, out UIntPtr sizeOfFile) != 0) {
                 throw new Exception ("Ошибка");
             }
 
-            using (StreamWriter sw = new StreamWriter (@"D:\buffer_1.txt"))
-            {
-                // sizeOfFile is a byte count, and the XML is read as UTF-16, so halving it gives
-                // the character count. For example, 200 bytes give 100 characters.
-                sw.Write (Marshal.PtrToStringUni (file, sizeOfFile / 2));
-            }
-
-            // The string is built again from the native buffer, so the caller gets the same text
-            // that went to the file.
-            return Marshal.PtrToStringUni (file, sizeOfFile / 2);
+            // sizeOfFile is a byte count, and the XML is read as UTF-16, so halving it gives
+            // the character count. For example, 200 bytes give 100 characters.
+            return Marshal.PtrToStringUni (file, (int)sizeOfFile.ToUInt32 () / 2);
         }
 
         public static System.Version GetWimLibVersion () {
@@ -551,10 +543,10 @@ namespace UUP_Toolkit_Source.WIMLIB
         {
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
-            public static extern int wimlib_open_wim (IntPtr wim_file, int open_flags, out WIMStruct wim_ret);
+            public static extern int wimlib_open_wim (string wim_file, int open_flags, out WIMStruct wim_ret);
 
             /// <summary>
-            /// Unlike wimlib_open_wim, the path is marshalled here directly as a Unicode string.
+            /// As in wimlib_open_wim, the path is marshalled directly as a Unicode string.
             /// </summary>
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
@@ -566,7 +558,7 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
-            public static extern int wimlib_get_xml_data (WIMStruct wim, out IntPtr buf_ret, out int bufsize_ret);
+            public static extern int wimlib_get_xml_data (WIMStruct wim, out IntPtr buf_ret, out UIntPtr bufsize_ret);
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.U4)]
@@ -578,7 +570,7 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
-            public static extern int wimlib_export_image (WIMStruct src_wim, int src_image, WIMStruct dest_wim, IntPtr dest_name, IntPtr dest_description, int export_flags);
+            public static extern int wimlib_export_image (WIMStruct src_wim, int src_image, WIMStruct dest_wim, string dest_name, string dest_description, int export_flags);
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
@@ -590,7 +582,7 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.U4)]
-            public static extern int wimlib_write (WIMStruct wim, IntPtr path, int image, int write_flags, uint num_threads = 0);
+            public static extern int wimlib_write (WIMStruct wim, string path, int image, int write_flags, uint num_threads = 0);
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.U4)]
@@ -620,7 +612,7 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
-            public static extern int wimlib_add_image (WIMStruct wim, IntPtr source, IntPtr name, IntPtr config_file, int add_flags);
+            public static extern int wimlib_add_image (WIMStruct wim, string source, string name, string config_file, int add_flags);
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
             [return: MarshalAs (UnmanagedType.I4)]
@@ -678,46 +670,50 @@ namespace UUP_Toolkit_Source.WIMLIB
             // table.
             public ulong total_bytes;
 
+            // The native one-bit flags below, packed from bit 0 up into one 32-bit word.
+            private uint flags;
+
             // Nonzero iff this WIM has an integrity table. 
-            public uint has_integrity_table;
+            public uint has_integrity_table => flags & 1;
 
             // Nonzero iff this WIM was opened from a file.  If 0, every image in
             // this WIM will be empty.
-            public uint opened_from_file;
+            public uint opened_from_file => (flags >> 1) & 1;
 
             // Nonzero iff this WIM file is considered readonly for any reason
-            public uint is_readonly;
+            public uint is_readonly => (flags >> 2) & 1;
 
             /// <summary>
             /// This is nonzero if the WIM has reparse-point fixups enabled.
             /// </summary>
-            public uint has_rpfix;
+            public uint has_rpfix => (flags >> 3) & 1;
 
             // 1 if the WIM is marked as read-only
-            public uint is_marked_readonly;
+            public uint is_marked_readonly => (flags >> 4) & 1;
 
             // 1 if the WIM is part of a spanned set.
-            public uint spanned;
+            public uint spanned => (flags >> 5) & 1;
 
             /// <summary>
             /// This is nonzero if a write to the WIM is in progress.
             /// </summary>
-            public uint write_in_progress;
+            public uint write_in_progress => (flags >> 6) & 1;
 
             // 1 if the WIM is considered metadata only
-            public uint metadata_only;
+            public uint metadata_only => (flags >> 7) & 1;
 
             // 1 if the WIM is considered resource only
-            public uint resource_only;
+            public uint resource_only => (flags >> 8) & 1;
 
             // 1 if the WIM is considered pipable
-            public uint pipable;
+            public uint pipable => (flags >> 9) & 1;
 
-            // Reserved flags.
-            public uint reserved_flags;
+            // Reserved flags: the top 22 bits.
+            public uint reserved_flags => flags >> 10;
 
             // Reserved space in the header.  Set to 0.
-            public uint reserved;
+            [MarshalAs (UnmanagedType.ByValArray, SizeConst = 9)]
+            public uint[] reserved;
         }
 
         public struct wimlib_add_command
@@ -874,6 +870,8 @@ namespace UUP_Toolkit_Source.WIMLIB
             {
                 public IntPtr path;
                 public int error_code;
+                // A one-byte C bool.
+                [MarshalAs (UnmanagedType.U1)]
                 public bool will_ignore;
             }
 
@@ -918,47 +916,39 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             #region wimlib_progress_info_scan
             /// <summary>
-            /// These explicit offsets place pointer-sized fields 2 bytes apart, so fields overlap.
-            /// Reading any member other than source gives overlapping bytes.
+            /// The fields follow one another as in the native struct, so pointers take the
+            /// process's pointer size. wim_target_path and symlink_target share one native slot.
             /// </summary>
-            [StructLayout (LayoutKind.Explicit)]
+            [StructLayout (LayoutKind.Sequential)]
             public struct wimlib_progress_info_scan
             {
                 #region Unions
 
                 //Path to the directory being scanned.
-                [FieldOffset (0)]
                 public IntPtr source;
 
                 // Filesystem path to the file or directory that has been scanned.  
-                [FieldOffset (2)]
                 public IntPtr cur_path;
 
-                [FieldOffset (4)]
                 public int status;
 
                 // Destination path in the WIM image.
-                [FieldOffset (8)]
                 public IntPtr wim_target_path;
 
                 // If the file is a symbolic link being archived as a symbolic link, the
                 // target of the symbolic link.  Otherwise NULL.
-                [FieldOffset (10)]
-                public IntPtr symlink_target;
+                public IntPtr symlink_target => wim_target_path;
 
                 //Number of directories scanned so far, including the root directory
                 //but excluding any unsupported/excluded directories and their children.
-                [FieldOffset (12)]
                 public ulong num_dirs_scanned;
 
                 // Number of non-directories scanned so far, excluding any
                 // unsupported/excluded files.
-                [FieldOffset (20)]
                 public ulong num_nondirs_scanned;
 
                 // Number of bytes of file contents detected so far, excluding any
                 // unsupported/ excluded files.
-                [FieldOffset (28)]
                 public ulong num_bytes_scanned;
                 #endregion
             }
@@ -986,6 +976,8 @@ namespace UUP_Toolkit_Source.WIMLIB
             public struct wimlib_progress_info_test_file_exclusion
             {
                 public IntPtr path;
+                // A one-byte C bool.
+                [MarshalAs (UnmanagedType.U1)]
                 public bool will_exclude;
             }
 
@@ -1000,15 +992,15 @@ namespace UUP_Toolkit_Source.WIMLIB
 
             public struct wimlib_progress_info_update
             {
-                // Update command that is about to be or has been executed.
-                public wimlib_update_command command;
+                // Pointer to the update command that is about to be or has been executed.
+                public IntPtr command;
 
                 // Number of update commands that have been completed so far.
-                public uint completed_commands;
+                public UIntPtr completed_commands;
 
                 // Number of update commands in the update command list;
                 // equal to the @num_cmds argument to wimlib_update_image(). 
-                public uint total_commands;
+                public UIntPtr total_commands;
             }
 
             public struct wimlib_progress_info_verify_image
