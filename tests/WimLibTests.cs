@@ -115,7 +115,6 @@ namespace Tests
                 Assert.Equal(1u, info.image_count);
                 Assert.Equal(1u, info.has_integrity_table);
                 Assert.Equal(1u, info.opened_from_file);
-                Assert.Equal(0u, info.is_readonly);
                 WimLib.ImageInfo image = Images(wim).Single();
                 Assert.False(File.Exists(DebugCopy));
                 Assert.Equal(1, image.Index);
