@@ -7,7 +7,7 @@ using System.Windows.Media;
 namespace UUP_Toolkit_Source
 {
     /// <summary>
-    /// Логика взаимодействия для DonadeButton.xaml
+    /// Логика взаимодействия для DonateButton.xaml
     /// </summary>
     public partial class DonateButton : UserControl
     {
