@@ -41,8 +41,7 @@ namespace UUP_Toolkit_Source
         {
             // FindResource throws when the key is missing, and the cast throws when the resource
             // is not a SolidColorBrush.
-            SolidColorBrush sblack = (SolidColorBrush)Application.Current.FindResource(str);
-            return sblack;
+            return (SolidColorBrush)Application.Current.FindResource(str);
         }
         private string _Color = "000000";
 
@@ -58,8 +57,6 @@ namespace UUP_Toolkit_Source
         /// </summary>
         private void ChangeStyle(string color)
         {
-            ResourceDictionary dict = Application.Current.Resources;
-
             var newDictionary = new ResourceDictionary
             {
                 Source = new Uri($"Resources/Styles/{color}.xaml", UriKind.Relative)

@@ -17,8 +17,7 @@ namespace UUP_Toolkit_Source
         /// </summary>
         public SolidColorBrush GetStyleColor(string str)
         {
-            SolidColorBrush sblack = (SolidColorBrush)Application.Current.FindResource(str);
-            return sblack;
+            return (SolidColorBrush)Application.Current.FindResource(str);
         }
 
         public DonateButton()

@@ -52,8 +52,7 @@ namespace UUP_Toolkit_Source
 
         public SolidColorBrush GetStyleColor(string str)
         {
-            SolidColorBrush sblack = (SolidColorBrush)Application.Current.FindResource(str);
-            return sblack;
+            return (SolidColorBrush)Application.Current.FindResource(str);
         }
 
         public FlashDrive()

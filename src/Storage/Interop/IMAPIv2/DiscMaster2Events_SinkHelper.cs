@@ -17,22 +17,14 @@ namespace Storage.Interop.IMAPIv2
 
 		public void NotifyDeviceAdded([In][MarshalAs(UnmanagedType.IDispatch)] IDiscMaster2 sender, [In][MarshalAs(UnmanagedType.BStr)] string uniqueId)
 		{
-			// Copying to a local first means the null check and the call see the same delegate,
-			// even if another thread clears the field in between.
-			IMAPIEventHandlerDelegate<IDiscMaster2, string> notifyDeviceAddedDelegate = NotifyDeviceAddedDelegate;
-			if (notifyDeviceAddedDelegate != null)
-			{
-				notifyDeviceAddedDelegate.Invoke(sender, uniqueId);
-			}
+			// ?. reads the field once, so the null check and the call see the same delegate, even if
+			// another thread clears the field in between.
+			NotifyDeviceAddedDelegate?.Invoke(sender, uniqueId);
 		}
 
 		public void NotifyDeviceRemoved([In][MarshalAs(UnmanagedType.IDispatch)] IDiscMaster2 sender, [In][MarshalAs(UnmanagedType.BStr)] string uniqueId)
 		{
-			IMAPIEventHandlerDelegate<IDiscMaster2, string> notifyDeviceRemovedDelegate = NotifyDeviceRemovedDelegate;
-			if (notifyDeviceRemovedDelegate != null)
-			{
-				notifyDeviceRemovedDelegate.Invoke(sender, uniqueId);
-			}
+			NotifyDeviceRemovedDelegate?.Invoke(sender, uniqueId);
 		}
 	}
 }
