@@ -26,7 +26,7 @@ namespace UUP_Toolkit_Source {
                 tick.Visibility = value ? Visibility.Visible : Visibility.Hidden;
                 // Checked shows "select" and unchecked shows "background_enter". Grid_MouseLeave
                 // repeats this pair, so the two places must stay in step.
-                background.Foreground = value ? GetStyleColor("select") : (background.Foreground = GetStyleColor("background_enter"));
+                background.Foreground = value ? GetStyleColor("select") : GetStyleColor("background_enter");
             }
         }
 

@@ -55,14 +55,14 @@ namespace UUP_Toolkit_Source
         }
 
         //определяем свойство
-        public static DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(IconButton), new PropertyMetadata(String. Empty, OnCaptionPropertyChanged));
+        public static DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(IconButton), new PropertyMetadata(String.Empty, OnCaptionPropertyChanged));
         public string Text
         {
             get
             {
                 // The registered default is String.Empty, so an unset Text reads as an empty
                 // string.
-                return (this.GetValue(TextProperty)).ToString();
+                return this.GetValue(TextProperty).ToString();
             }
             set
             {

@@ -71,7 +71,7 @@ namespace UUP_Toolkit_Source
         {
             // FindResource throws if the key is missing, and the cast throws if the resource is
             // not a SolidColorBrush.
-            return ((SolidColorBrush)Application.Current.FindResource(str));
+            return (SolidColorBrush)Application.Current.FindResource(str);
         }
 
         public OptionButton()
@@ -96,9 +96,9 @@ namespace UUP_Toolkit_Source
                 // The field must be stored first because the lines below read isCheked.
                 _isCheked = value;
                 foreground.Fill = GetStyleColor("select");
-                foreground.Visibility = (isCheked) ? (Visibility.Visible) : (Visibility.Hidden);
-                label.Foreground = (isCheked) ? (GetStyleColor("select")) : (GetStyleColor("font"));
-                icon.Foreground = (isCheked) ? (GetStyleColor("select")) : (GetStyleColor("font"));
+                foreground.Visibility = isCheked ? Visibility.Visible : Visibility.Hidden;
+                label.Foreground = isCheked ? GetStyleColor("select") : GetStyleColor("font");
+                icon.Foreground = isCheked ? GetStyleColor("select") : GetStyleColor("font");
             }
             get { return _isCheked; }
         }
@@ -111,7 +111,7 @@ namespace UUP_Toolkit_Source
                 _isCheckBox = value;
                 // Shows the highlight whenever this is true, even if unchecked, so the final look
                 // depends on whether isCheked or isCheckBox is assigned last.
-                foreground.Visibility = ((value)) ? (Visibility.Visible) : (Visibility.Hidden);
+                foreground.Visibility = value ? Visibility.Visible : Visibility.Hidden;
             }
 
             get
@@ -214,8 +214,8 @@ namespace UUP_Toolkit_Source
                 {
                     if (!el.isCheckBox && el.Group == Group)
                     {
-                        el.isCheked = (false);
-                        el.foreground.Visibility = (Visibility.Hidden);
+                        el.isCheked = false;
+                        el.foreground.Visibility = Visibility.Hidden;
                         el.label.Foreground = GetStyleColor("font");
                         el.icon.Foreground = GetStyleColor("font");
 
@@ -231,11 +231,11 @@ namespace UUP_Toolkit_Source
             else if(isCheckBox)
             {
                 // Check-box mode toggles independently of any group.
-                isCheked = (isCheked == true) ? (false) : (true);
-                foreground.Visibility = (isCheked) ? (Visibility.Visible) : (Visibility.Hidden);
-                foreground.Fill = (isCheked) ? (GetStyleColor("select")) : (GetStyleColor("enter"));
-                label.Foreground = (isCheked) ? (GetStyleColor("select")) : (GetStyleColor("font"));
-                icon.Foreground = (isCheked) ? (GetStyleColor("select")) : (GetStyleColor("font"));
+                isCheked = !isCheked;
+                foreground.Visibility = isCheked ? Visibility.Visible : Visibility.Hidden;
+                foreground.Fill = isCheked ? GetStyleColor("select") : GetStyleColor("enter");
+                label.Foreground = isCheked ? GetStyleColor("select") : GetStyleColor("font");
+                icon.Foreground = isCheked ? GetStyleColor("select") : GetStyleColor("font");
             }
         }
 

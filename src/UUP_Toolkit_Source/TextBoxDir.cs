@@ -29,7 +29,7 @@ namespace UUP_Toolkit_Source
 
         public SolidColorBrush GetStyleColor(string str)
         {
-            return ((SolidColorBrush)Application.Current.FindResource(str));
+            return (SolidColorBrush)Application.Current.FindResource(str);
         }
 
         public TextBoxDir()
