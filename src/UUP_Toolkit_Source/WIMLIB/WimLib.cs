@@ -1,9 +1,5 @@
 using System;
-using System.Linq;
-using System.Text;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Shapes;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Xml.Serialization;
@@ -159,7 +155,7 @@ namespace UUP_Toolkit_Source.WIMLIB
         /// delegate must stay referenced by the caller for as long as the native side can call it,
         /// or the function pointer can go stale.
         /// </summary>
-        public static WIMStruct OpenImageWithProgress (string path, int options, wimlib_progress_func_t progfunc, object content) {
+        public static WIMStruct OpenImageWithProgress (string path, int options, wimlib_progress_func_t progfunc, object context) {
             if (path == null) {
                 throw new ArgumentNullException ("path");
             }
@@ -167,9 +163,9 @@ namespace UUP_Toolkit_Source.WIMLIB
             // The pointer from GetFunctionPointerForDelegate does not keep progfunc alive on its
             // own.
             IntPtr delegatePtr = Marshal.GetFunctionPointerForDelegate (progfunc);
-            // content is passed as a COM IUnknown pointer, which the native side hands back as the
+            // context is passed as a COM IUnknown pointer, which the native side hands back as the
             // progress context. The reference from GetIUnknownForObject is not released here.
-            IntPtr ctxPtr = Marshal.GetIUnknownForObject (content);
+            IntPtr ctxPtr = Marshal.GetIUnknownForObject (context);
 
             int res = NativeMethods.wimlib_open_wim_with_progress (path, options, out WIMStruct handle, delegatePtr, ctxPtr);
             if (res != 0 || handle.IsInvalid) {
@@ -290,9 +286,9 @@ namespace UUP_Toolkit_Source.WIMLIB
         /// The same lifetime rule as OpenImageWithProgress applies. progfunc must outlive every
         /// native operation on wim that reports progress.
         /// </summary>
-        public static void Reg (WIMStruct wim, wimlib_progress_func_t progfunc, object content) {
+        public static void Reg (WIMStruct wim, wimlib_progress_func_t progfunc, object context) {
             IntPtr delegatePtr = Marshal.GetFunctionPointerForDelegate (progfunc);
-            IntPtr ctxPtr = Marshal.GetIUnknownForObject (content);
+            IntPtr ctxPtr = Marshal.GetIUnknownForObject (context);
 
             NativeMethods.wimlib_register_progress_function (wim, delegatePtr, ctxPtr);
         }
@@ -357,7 +353,7 @@ namespace UUP_Toolkit_Source.WIMLIB
             // Packed-version example: 0x00C0000F gives major 3, minor 0, build 15. Major is the
             // top 12 bits; XOR with major<<10 clears them from the shifted value, leaving the
             // middle 10 bits as minor.
-            int build = (int)(version ^ ((((major << 10) | minor)) << 10));
+            int build = (int)(version ^ (((major << 10) | minor) << 10));
             return new System.Version (major, minor, build);
         }
 
@@ -371,7 +367,7 @@ namespace UUP_Toolkit_Source.WIMLIB
         }
         #endregion
 
-        #region XML_XmlProg
+        #region Image_XML
         /// <summary>
         /// This maps the image XML returned by GetImageXML, via Utils&lt;WIM&gt;.XmlToObject.
         /// Element names are upper case and must match exactly.
@@ -627,12 +623,11 @@ namespace UUP_Toolkit_Source.WIMLIB
             public static extern int wimlib_global_init (int init_flags);
 
             [DllImport (WimLibDllName, CallingConvention = WimLibCallingConvention, CharSet = WimLibCharSet, SetLastError = true)]
-            [return: MarshalAs (UnmanagedType.I4)]
             public static extern void wimlib_global_cleanup ();
         }
         #endregion
 
-        #region NAT_IMPLEMENT
+        #region Native_Structures
         /// <summary>
         /// The field order and sizes must match the native structure exactly, because the struct is
         /// filled by an out parameter of wimlib_get_wim_info.
@@ -922,8 +917,6 @@ namespace UUP_Toolkit_Source.WIMLIB
             [StructLayout (LayoutKind.Sequential)]
             public struct wimlib_progress_info_scan
             {
-                #region Unions
-
                 //Path to the directory being scanned.
                 public IntPtr source;
 
@@ -950,7 +943,6 @@ namespace UUP_Toolkit_Source.WIMLIB
                 // Number of bytes of file contents detected so far, excluding any
                 // unsupported/ excluded files.
                 public ulong num_bytes_scanned;
-                #endregion
             }
             #endregion
 
