@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using UUP_Toolkit_Source;
 
 namespace UUP_Toolkit_Source {
     public partial class MenuButton : UserControl {
