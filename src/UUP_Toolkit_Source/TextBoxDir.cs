@@ -61,7 +61,7 @@ namespace UUP_Toolkit_Source
             Search.Background = GetStyleColor("background");
         }
 
-        private void image_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void Search_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Keeps the hover colour while the modal dialog blocks, then resets it afterwards.
             Search.Background = GetStyleColor("background_enter");
